@@ -1,0 +1,19 @@
+using System;
+using Plugin.LogEventSinks;
+using Serilog;
+using Serilog.Configuration;
+
+namespace Plugin.Extensions
+{
+    public static class LoggerSinkConfigurationExtensions
+    {
+        /// <summary>
+        /// formatProvider defaults to null, so messages render with the current culture.
+        /// </summary>
+        public static LoggerConfiguration IikoSink(this LoggerSinkConfiguration loggerConfiguration,
+            IFormatProvider formatProvider = null)
+        {
+            return loggerConfiguration.Sink(new IikoSink(formatProvider));
+        }
+    }
+}
