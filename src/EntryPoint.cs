@@ -34,7 +34,7 @@ namespace Plugin
                 // The logger must be configured before Run so that startup messages reach both
                 // sinks.
                 InitializeComponents();
-                Awesome.Iiko.ViewSession.ViewSession.Initialize();
+                ViewSession.Initialize();
                 SailPlayPlugin.Plugin.Run(subscriptions, Consts.ProjectName, Consts.ReleaseType, Consts.ReleaseVersion);
                 Log.Warning("Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}", Consts.ProjectName, Consts.ReleaseVersion, Consts.ReleaseType);
             }
